@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System;
 using UnityEngine;
-using UnityEngine.Playables;
 
 public static class MediaKeys
 {
