@@ -39,7 +39,7 @@ public class SimpleBullet : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Any trigger contact removes the bullet, whatever its tag.
-        Destroy(gameObject);
+        // Only contact with an object tagged tagToHit removes the bullet.
+        if (other.gameObject.CompareTag(tagToHit)) Destroy(gameObject);
     }
 }
