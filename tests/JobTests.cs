@@ -27,9 +27,11 @@ public class JobTests : Play
         Run(30);
         Assert.InRange(sweeper.position.z, 1, 9);
         Assert.False(Manager.player.gameObject.activeSelf);
+        Run(10);
+        var sliding = Seeds.Select(s => (s.transform, s.transform.position.x)).ToArray();
         RunUntil(() => Manager.player.gameObject.activeSelf);
         Assert.False(sweeper.gameObject.activeSelf);
-        Assert.Contains(Seeds, s => Mathf.Abs(s.transform.position.x) > 1);
+        Assert.Contains(sliding, s => s.x != 0 && Mathf.Abs(s.x) < Mathf.Abs(s.transform.position.x) - 0.1f);
         Assert.True(Message.enabled);
         Assert.Equal("MINE FIELD 1", Message.text);
         Assert.False(Ship.LockControls);
@@ -160,9 +162,12 @@ public class JobTests : Play
         Assert.Equal(5, mesh.vertexCount);
         Assert.Equal(8, mesh.GetIndices(0).Length);
         var up = spikes[0].transform.up;
+        var distances = spikes.Select(s => (s.transform.position - Ship.transform.position).magnitude).ToArray();
         Mines.First(m => m.MineType == 0).transform.position = spikes[0].transform.position;
         Run(2);
         Assert.True(spikes[0]);
+        for (int i = 0; i < 2; i++)
+            Assert.Equal(distances[i] - 5 * 2 / 60f, (spikes[i].transform.position - Ship.transform.position).magnitude, 3);
         Assert.NotEqual(up, spikes[0].transform.up);
         float nearest = float.MaxValue;
         for (int i = 0; i < 120 && Lives == 3; i++, Run(1))
