@@ -13,7 +13,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; }
         public bool activeSelf { get; private set; } = true;
-        public bool activeInHierarchy => activeSelf && !destroyed && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => activeSelf && !destroyed && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
         public GameObject(string name)
         {
