@@ -47,13 +47,14 @@ namespace UnityEngine
         static void Triggers(List<Collider> colliders)
         {
             var now = new Dictionary<(int, int), (Collider, Collider)>();
+            var bounds = colliders.Select(c => c.bounds).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                {
-                    var (a, b) = colliders[i].id < colliders[j].id ? (colliders[i], colliders[j]) : (colliders[j], colliders[i]);
-                    if (a.bounds.Intersects(b.bounds))
+                    if (bounds[i].Intersects(bounds[j]))
+                    {
+                        var (a, b) = colliders[i].id < colliders[j].id ? (colliders[i], colliders[j]) : (colliders[j], colliders[i]);
                         now[(a.id, b.id)] = (a, b);
-                }
+                    }
             foreach (var (key, (a, b)) in now)
                 if (!touching.ContainsKey(key))
                 {
