@@ -22,6 +22,7 @@ public class TextMessage : MonoBehaviour
 		message.enabled = true;
 		if (flag) {
 			message.text = text;
+			StopAllCoroutines ();
 			StartCoroutine (AnimateText ());
 		}
 	}

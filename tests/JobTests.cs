@@ -212,6 +212,9 @@ public class JobTests : Play
                 Assert.Equal(28, Seeds.Length);
         }
         Assert.Equal("GAME OVER", Message.text);
+        // It holds its full time, though "MINE FIELD 1" was still showing.
+        Run(130);
+        Assert.Equal(1, Message.alpha);
         Run(1, "Fire1");
         Assert.True(Manager.titleScene.activeSelf);
         Assert.False(Manager.gameScene.activeSelf);
