@@ -52,7 +52,8 @@ public class MineManager : MonoBehaviour
         currentMineCount = 0;
         initialSpawning = false;
        
-        // The listener is added again on every level start.
+        // The listener is removed before it is added, so each level start leaves exactly one.
+        mineSweeper.MineSweeperDone.RemoveListener(MineSweeperDone);
         mineSweeper.MineSweeperDone.AddListener(MineSweeperDone);
         mineSweeperActive = true;
         mineSweeper.gameObject.SetActive(true);

@@ -180,6 +180,10 @@ public class JobTests : Play
     [Fact]
     public void ClearingALevelLocksTheShipAndStartsTheNext()
     {
+        // A sweeper slower than the seeds announces each level once it is done.
+        Manager.mines.mineSweeper.duration = 4;
+        int announced = 0;
+        Manager.mines.MinesSeededEvent += () => announced++;
         StartGame();
         ClearLevel();
         Assert.Empty(Mines);
@@ -194,6 +198,7 @@ public class JobTests : Play
         Assert.False(Ship.LockControls);
         RunUntil(() => Mines.Length == 4);
         Assert.Equal(new[] { 0, 0, 0, 1 }, Mines.Select(m => m.MineType));
+        Assert.Equal(2, announced);
     }
 
     [Fact]
