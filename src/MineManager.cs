@@ -224,8 +224,8 @@ public class MineManager : MonoBehaviour
         if (c == 0)
             return false;
 
-        // Subtracting epsilon keeps the index below c when Random.value returns 1.
-        int i = (int)(UnityEngine.Random.value * (c - float.Epsilon));
+        // Capping at c - 1 keeps the index below c when Random.value returns 1.
+        int i = Mathf.Min((int)(UnityEngine.Random.value * c), c - 1);
 
         var go = mineSeeds[i];
 

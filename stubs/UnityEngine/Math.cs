@@ -123,6 +123,7 @@ namespace UnityEngine
     {
         public const float PI = System.MathF.PI;
         public static readonly float Epsilon = float.Epsilon;
+        public static int Min(int a, int b) => System.Math.Min(a, b);
         public static float Floor(float f) => System.MathF.Floor(f);
         public static float Sin(float f) => System.MathF.Sin(f);
         public static float Cos(float f) => System.MathF.Cos(f);
