@@ -16,6 +16,12 @@ public class FireballBullet : SimpleBullet
         CreateMesh();
     }
 
+    // The mesh made for this bullet goes with it.
+    void OnDestroy()
+    {
+        Destroy(mesh);
+    }
+
     /// <summary>
     /// Builds a wire spike with five vertices: the origin, a top point and three base points 120
     /// degrees apart.

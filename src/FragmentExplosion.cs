@@ -37,6 +37,12 @@ public class FragmentExplosion : MonoBehaviour
     }
 
 
+    // The material instance made in Start goes with the explosion.
+    void OnDestroy()
+    {
+        Destroy(fragmentMaterial);
+    }
+
     void Update()
     {
         timer += Time.deltaTime;

@@ -95,10 +95,15 @@ namespace UnityEngine
                 (g.transform.parent?.children ?? roots).Remove(g.transform);
                 MarkDestroyed(g);
             }
+            else
+                o.destroyed = true;
         }
 
+        // Scripts that woke are told OnDestroy.
         static void MarkDestroyed(GameObject g)
         {
+            foreach (var s in g.components.OfType<MonoBehaviour>().Where(s => s.awake).ToList())
+                s.Send("OnDestroy");
             g.destroyed = true;
             g.components.ForEach(c => c.destroyed = true);
             g.transform.children.ForEach(t => MarkDestroyed(t.gameObject));
