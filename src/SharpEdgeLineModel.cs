@@ -34,8 +34,7 @@ public class SharpEdgeLineModel : MonoBehaviour
         // UV or normal seams are still matched.
         List<int>[] splitVertices = new List<int>[mesh.vertexCount];
 
-        // The last vertex gets no entry and is treated as having no duplicates.
-        for (int i = 0; i < mesh.vertexCount - 1; i++)
+        for (int i = 0; i < mesh.vertexCount; i++)
         {
             Vector3 position = mesh.vertices[i];
             // The start index is ignored by the search, so the list holds every close vertex,
