@@ -27,7 +27,6 @@ public static class MediaKeys
     /// </summary>
     public static ButtonType GetPressedButton()
     {
-        var b = ButtonType.None;
         // Only the low byte of the key state is checked, and only against exactly 1.
         if (BitConverter.GetBytes(GetAsyncKeyState(VK_MEDIA_NEXT_TRACK))[0] == 1)
             return ButtonType.Next;
@@ -35,7 +34,7 @@ public static class MediaKeys
             return ButtonType.Previous;
         if (BitConverter.GetBytes(GetAsyncKeyState(VK_MEDIA_PLAY_PAUSE))[0] == 1)
             return ButtonType.Pause;
-        return b;
+        return ButtonType.None;
     }
 }
 
