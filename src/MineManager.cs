@@ -173,9 +173,8 @@ public class MineManager : MonoBehaviour
         placedMines = 0;
 
         float delay = firstSeedPlacingDelay;
-        MineSweeper s = mineSweeper.GetComponent<MineSweeper>();
-        float start = s.startPosition.z;
-        float end = s.endPosition.z;
+        float start = mineSweeper.startPosition.z;
+        float end = mineSweeper.endPosition.z;
 
         for (int i = 0; i < totalMines; i++)
         {
