@@ -35,10 +35,10 @@ public class Controllers : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var str = Input.GetJoystickNames();
+        var joystickNames = Input.GetJoystickNames();
 
         // With several controllers connected, the last matching name decides the type.
-        foreach (var s in str)
+        foreach (var s in joystickNames)
         {
             Debug.Log("Controller: " + s);
             if (s.Contains("DUALSHOCK") || s.Contains("Wireless Controller"))
