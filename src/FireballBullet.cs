@@ -39,7 +39,7 @@ public class FireballBullet : SimpleBullet
             float x = Mathf.Cos(a);
             // The angle is constant, so all three base points share one height before
             // normalization.
-            float y = Mathf.Sin((-Mathf.PI / 4));
+            float y = Mathf.Sin(-Mathf.PI / 4);
             float z = Mathf.Sin(a);
             
             Vector3 p = new Vector3(x, y, z).normalized;

@@ -181,7 +181,7 @@ public class MineManager : MonoBehaviour
             float tween = (float)i / totalMines;
             // X is snapped to 210 steps across the width, and y runs from top to bottom in 280
             // steps as i increases.
-            float x = ((Quantize(UnityEngine.Random.value, 210.0f) - 0.5f) * boxWidth);
+            float x = (Quantize(UnityEngine.Random.value, 210.0f) - 0.5f) * boxWidth;
             float y = ((1 - Quantize(tween, 280.0f)) - 0.5f) * boxHeight;
             // Seeds are spread along the sweeper's z path, so they appear as it passes.
             float z = Mathf.Lerp(start, end, tween);
@@ -211,7 +211,7 @@ public class MineManager : MonoBehaviour
 
     float Quantize(float value, float steps)
     {
-        return Mathf.Floor(value * (steps)) / (steps);
+        return Mathf.Floor(value * steps) / steps;
     }
 
     bool GetRandomMineSeed(out Vector3 pos)

@@ -40,7 +40,7 @@ public class TextMessage : MonoBehaviour
 			var remap = 1 - fade;
 			remap = remap * remap * remap;
 			var pos = transform.position;
-			pos.z = (remap) * flyDistance;
+			pos.z = remap * flyDistance;
 			transform.position = pos;
 			yield return null;
 		}
@@ -57,7 +57,7 @@ public class TextMessage : MonoBehaviour
 			var remap = 1 - fade;
 			remap = remap * remap * remap;
 			var pos = transform.position;
-			pos.z = (remap) * flyDistance;
+			pos.z = remap * flyDistance;
 			transform.position = pos;
 			yield return null;
 		}
