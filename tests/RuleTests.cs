@@ -29,6 +29,18 @@ public class RuleTests : Play
         Assert.All(kills, k => Assert.Equal(table[k.type, k.scale], k.points));
     }
 
+    [Fact]
+    public void AFireballOnTheShipTakesItsUnstartedSpikeWithTheLevel()
+    {
+        StartLevel(1);
+        RunUntil(() => Mines.Any(m => m.MineType == 1));
+        Mines.First(m => m.MineType == 1).transform.position = Ship.transform.position;
+        Run(2);
+        Assert.Equal(2, Lives);
+        Assert.Equal(28, Seeds.Length);
+        Assert.Empty(Found<FireballBullet>("Mine"));
+    }
+
     [Theory]
     [InlineData("Wireless Controller", "R2", 1, true)]
     [InlineData("Wireless Controller", "R2", -1, false)]
